@@ -1,0 +1,22 @@
+using Microsoft.Kinect;
+
+namespace RecycleGame.Gestures.Segments
+{
+    public class HighSwipeRightSegment1 : IRelativeGestureSegment
+    {
+        public GesturePartResult CheckGesture(Skeleton skeleton)
+        {
+            if (skeleton.Joints[JointType.HandLeft].Position.Z < skeleton.Joints[JointType.ElbowLeft].Position.Z)
+            {
+                if (skeleton.Joints[JointType.HandLeft].Position.Y > skeleton.Joints[JointType.Head].Position.Y)
+                {
+                    if (skeleton.Joints[JointType.HandLeft].Position.X < skeleton.Joints[JointType.ShoulderLeft].Position.X)
+                        return GesturePartResult.Suceed;
+                    return GesturePartResult.Pausing;
+                }
+                return GesturePartResult.Fail;
+            }
+            return GesturePartResult.Fail;
+        }
+    }
+}

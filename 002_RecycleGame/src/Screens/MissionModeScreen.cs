@@ -1,0 +1,11 @@
+namespace RecycleGame.Screens
+{
+    class MissionModeScreen : KinectScreen
+    {
+        #region Initialization
+        public MissionModeScreen()
+        {
+        }
+        #endregion
+    }
+}
