@@ -126,7 +126,7 @@ namespace RecycleGame
             }
             base.EndRun();
         }
-        protected override void OnExiting(object sender, EventArgs args)
+        protected override void OnExiting(object sender, ExitingEventArgs args)
         {
             if (this.kinect.Kinect != null)
             {

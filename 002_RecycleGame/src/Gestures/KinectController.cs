@@ -11,7 +11,6 @@ using Microsoft.Kinect;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
-using RecycleGame.ColorTracking;
 using System;
 using System.Collections.Generic;
 using System.Linq;

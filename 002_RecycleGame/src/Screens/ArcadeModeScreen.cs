@@ -153,6 +153,7 @@ namespace RecycleGame.Screens
                 // Inicializa variáveis
                 gameVariables = GameVariables.Instance;
                 player1 = gameVariables.Players[0];
+                player1.PistonsController.SetPlayers(1);
                 gameLogic = new GameLogic();
                 gameConfiguration = gameVariables.Configuration[gameVariables.Language];
                 
@@ -261,7 +262,7 @@ namespace RecycleGame.Screens
 
                 }
 
-                if (kinect.Kinect != null && kinect.SkeletonData.Length > 0)
+                if (kinect.SkeletonPlayer1 != null && kinect.Kinect != null && kinect.SkeletonData.Length > 0)
                 {
                     // The player must be in the "right" position to play.
                     if (kinect.SkeletonPlayer1.TrackingState == Microsoft.Kinect.SkeletonTrackingState.Tracked)
@@ -302,6 +303,8 @@ namespace RecycleGame.Screens
                 }
 
                 nextItemTimer = (gameLogic.NextItemUpdate(player1, nextItemTimer)) ? 0 : nextItemTimer;
+                gameLogic.PistonsSwapDifficultyUpdate(player1, false);
+                gameLogic.ControlSwapDifficultyUpdate(player1);
                 gameLogic.MoreItemsDifficultyUpdate(player1);
                 gameLogic.SpeedDifficultyUpdate(player1);
 
@@ -355,6 +358,7 @@ namespace RecycleGame.Screens
             spriteBatch.DrawString(gameFont, Strings.Score + ": " + player1.Score, new Vector2(messageArea.Right - gameFont.MeasureString(Strings.Score + ": " + player1.Score).X - (messageArea.Width * 0.025f), messageArea.Center.Y - (gameFont.MeasureString("String").Y / 2)), Color.White);
             
             // Esteira
+            player1.ContainersController.Draw(spriteBatch);
             player1.ConveyorController.Draw(spriteBatch);
             foreach (ItemContainer container in player1.ContainersController.Containers)
                 container.ContainerTop.Draw(spriteBatch);
@@ -421,7 +425,11 @@ namespace RecycleGame.Screens
                         break;
 
                     case GestureType.Accept:
-                        gameLogic.ActivateBonusItem(player1);
+                        if (gameLogic.ActivateBonusItem(player1) != GameVariables.BonusType.None)
+                        {
+                            message = gameLogic.Message;
+                            messageTimer = gameLogic.MessageTimer;
+                        }
                         break;
 
                     case GestureType.Pause:

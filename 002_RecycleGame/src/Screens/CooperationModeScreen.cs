@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using GameStateManagement;
-using Score;
+using RecycleGame.Scores.Highscore;
 using RecycleGame.Sprites;
 using System.Xml.Linq;
 using RecycleGame.Configuration;

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using GameStateManagement;
 using RecycleGame.Languages;
-using RecycleGame.Gestures.Global;
 using RecycleGame.Gestures;
 #endregion
 

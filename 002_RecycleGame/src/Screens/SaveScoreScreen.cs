@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows.Forms;
 using RecycleGame;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

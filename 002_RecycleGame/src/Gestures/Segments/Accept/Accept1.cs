@@ -1,5 +1,4 @@
 using Microsoft.Kinect;
-using RecycleGame.Gestures.Helpers;
 
 namespace RecycleGame.Gestures.Segments.Accept
 {
