@@ -37,7 +37,7 @@ namespace GameStateManagement
         protected InputAction menuCancel;
         protected InputAction menuFinish;
 
-        protected IList<MenuEntry> MenuEntries
+        protected internal IList<MenuEntry> MenuEntries
         {
             get { return menuEntries; }
         }
@@ -91,10 +91,14 @@ namespace GameStateManagement
             }
         }
 
+        /// <summary>
+        /// Disposes the menu sound, so that an Update still running after the screen is removed
+        /// sees it disposed and leaves it alone.
+        /// </summary>
         public override void Unload()
         {
-            if (backgroundSong != null && !backgroundSong.IsDisposed)
-                backgroundSong.Stop();
+            if (backgroundSong != null)
+                backgroundSong.Dispose();
             if (content != null)
                 content.Unload();
         }
