@@ -72,7 +72,7 @@ namespace RecycleGame
                 message = Strings.MoreItems;
                 messageTimer = 2.5f;
             }
-            else if (player.Score != player.Difficulty.ScoreToIncludeMoreItems * player.Difficulty.MoreItemsLevel)
+            else if (player.Score < player.Difficulty.ScoreToIncludeMoreItems * player.Difficulty.MoreItemsLevel)
             {
                 player.Difficulty.MoreItems = false;
             }

@@ -226,6 +226,13 @@ namespace RecycleGame.Screens
                 gameLogic.ControlSwapDifficultyUpdate(player1);
                 gameLogic.MoreItemsDifficultyUpdate(player1);
                 gameLogic.SpeedDifficultyUpdate(player1);
+                // A difficulty step leaves its message in gameLogic with the timer set.
+                if (gameLogic.MessageTimer > 0)
+                {
+                    message = gameLogic.Message;
+                    messageTimer = gameLogic.MessageTimer;
+                    gameLogic.MessageTimer = 0;
+                }
 
                 if (messageTimer <= 0)
                 {

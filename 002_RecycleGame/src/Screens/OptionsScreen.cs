@@ -108,11 +108,15 @@ namespace RecycleGame.Screens
             if (menuUp.Evaluate(input, ControllingPlayer, out playerIndex) || accept1)
             {
                 selectedEntry--;
+                if (selectedEntry < 0)
+                    selectedEntry = MenuEntries.Count - 1;
             }
             // Move to the next menu entry?
             if (menuDown.Evaluate(input, ControllingPlayer, out playerIndex) || accept2)
             {
                 selectedEntry++;
+                if (selectedEntry >= MenuEntries.Count)
+                    selectedEntry = 0;
             }
 
             // Select and cancel are exclusive within one call: cancel is checked only when select

@@ -322,11 +322,26 @@ namespace RecycleGame.Screens
                 nextItemTimerPlayer1 = (gameLogic.NextItemUpdate(player1, nextItemTimerPlayer1)) ? 0f : nextItemTimerPlayer1;
                 nextItemTimerPlayer2 = (gameLogic.NextItemUpdate(player2, nextItemTimerPlayer2)) ? 0f : nextItemTimerPlayer2;
 
+                gameLogic.MessageTimer = 0;
                 gameLogic.PistonsSwapDifficultyUpdate(player1, false);
-                gameLogic.PistonsSwapDifficultyUpdate(player2, false);
-
                 gameLogic.SpeedDifficultyUpdate(player1);
+                // A difficulty step leaves its message in gameLogic with the timer set.
+                if (gameLogic.MessageTimer > 0)
+                {
+                    messagePlayer1 = gameLogic.Message;
+                    messageTimerPlayer1 = gameLogic.MessageTimer;
+                    gameLogic.MessageTimer = 0;
+                }
+
+                gameLogic.PistonsSwapDifficultyUpdate(player2, false);
                 gameLogic.SpeedDifficultyUpdate(player2);
+                // A difficulty step leaves its message in gameLogic with the timer set.
+                if (gameLogic.MessageTimer > 0)
+                {
+                    messagePlayer2 = gameLogic.Message;
+                    messageTimerPlayer2 = gameLogic.MessageTimer;
+                    gameLogic.MessageTimer = 0;
+                }
 
                 if (messageTimerPlayer1 <= 0)
                 {
