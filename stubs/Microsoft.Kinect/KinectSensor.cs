@@ -6,7 +6,9 @@
 // KinectSensor.KinectSensors is empty, which the game reads as "no sensor" and plays by
 // keyboard. Set: it holds one sensor, whose Start() reads the file and raises AllFramesReady 30
 // times a second on a background thread, one frame per line in order, then the last line's frame
-// again and again (an empty file sends frames nobody is tracked in) until Stop().
+// again and again (an empty file sends frames nobody is tracked in) until Stop(). The variable is
+// read on each use of KinectSensors, as a sensor can be plugged in while a program runs; the same
+// file gives the same sensor.
 //
 // Each frame set holds: a skeleton frame of 6 skeletons, the line's bodies Tracked and the rest
 // NotTracked; a 640x480 Bgr32 colour frame, all black; a 640x480 depth frame, 0 everywhere except
@@ -27,8 +29,9 @@ namespace Microsoft.Kinect
         private const int MinElevationAngle = -27;
         private const int FramesPerSecond = 30;
 
-        private static readonly Lazy<ReadOnlyCollection<KinectSensor>> sensors =
-            new Lazy<ReadOnlyCollection<KinectSensor>>(FindSensors);
+        private static readonly object sensorsGate = new object();
+        private static string sensorsPath;
+        private static ReadOnlyCollection<KinectSensor> sensors;
 
         private readonly string recordingPath;
         private readonly object gate = new object();
@@ -44,19 +47,30 @@ namespace Microsoft.Kinect
             SkeletonStream = new SkeletonStream();
         }
 
-        /// <summary>Empty without KINECT_RECORDING, else the one recording-playing sensor (read once).</summary>
+        /// <summary>
+        /// Empty without KINECT_RECORDING, else the one sensor playing that recording (the same
+        /// sensor for as long as the variable names the same file).
+        /// </summary>
         public static ReadOnlyCollection<KinectSensor> KinectSensors
         {
-            get { return sensors.Value; }
-        }
-
-        private static ReadOnlyCollection<KinectSensor> FindSensors()
-        {
-            string path = Environment.GetEnvironmentVariable(RecordingVariable);
-            List<KinectSensor> list = new List<KinectSensor>();
-            if (!string.IsNullOrEmpty(path))
-                list.Add(new KinectSensor(path));
-            return list.AsReadOnly();
+            get
+            {
+                string path = Environment.GetEnvironmentVariable(RecordingVariable);
+                if (string.IsNullOrEmpty(path))
+                    path = null;
+                lock (sensorsGate)
+                {
+                    if (sensors == null || path != sensorsPath)
+                    {
+                        List<KinectSensor> list = new List<KinectSensor>();
+                        if (path != null)
+                            list.Add(new KinectSensor(path));
+                        sensors = list.AsReadOnly();
+                        sensorsPath = path;
+                    }
+                    return sensors;
+                }
+            }
         }
 
         public ColorImageStream ColorStream { get; private set; }
@@ -81,6 +95,38 @@ namespace Microsoft.Kinect
         }
 
         /// <summary>
+        /// For the tests, set before Start: Start then reads the recording but sends nothing, and
+        /// each SendNextFrame call sends the next frame on the caller's thread. (The tests' game
+        /// loop does not run MonoGame's queue of work for its own thread, which a frame handler
+        /// that makes textures on the sensor's thread waits for.)
+        /// </summary>
+        internal bool Manual { get; set; }
+
+        private List<RecordedFrame> manualFrames;
+        private int manualLine;
+
+        /// <summary>In Manual mode once started: raises AllFramesReady with the next line's frame, as Play does.</summary>
+        internal void SendNextFrame()
+        {
+            RecordedFrame frame;
+            lock (gate)
+            {
+                if (manualFrames == null)
+                    throw new InvalidOperationException("The sensor is not started in Manual mode.");
+                frame = manualFrames.Count == 0 ? RecordedFrame.Empty : manualFrames[manualLine];
+                manualLine = Math.Min(manualLine + 1, Math.Max(manualFrames.Count - 1, 0));
+            }
+            Raise(frame);
+        }
+
+        private void Raise(RecordedFrame frame)
+        {
+            EventHandler<AllFramesReadyEventArgs> handler = AllFramesReady;
+            if (handler != null)
+                handler(this, new AllFramesReadyEventArgs(this, frame));
+        }
+
+        /// <summary>
         /// Reads the recording (file and format errors are thrown here) and starts playing it
         /// from its first line. Does nothing while already started.
         /// </summary>
@@ -88,9 +134,15 @@ namespace Microsoft.Kinect
         {
             lock (gate)
             {
-                if (worker != null)
+                if (worker != null || manualFrames != null)
                     return;
                 List<RecordedFrame> frames = RecordedFrame.Load(recordingPath);
+                if (Manual)
+                {
+                    manualFrames = frames;
+                    manualLine = 0;
+                    return;
+                }
                 ManualResetEventSlim stop = new ManualResetEventSlim(false);
                 Thread thread = new Thread(() => Play(frames, stop));
                 thread.IsBackground = true;
@@ -111,6 +163,7 @@ namespace Microsoft.Kinect
             Thread thread;
             lock (gate)
             {
+                manualFrames = null;
                 thread = worker;
                 if (thread == null)
                     return;
@@ -136,10 +189,7 @@ namespace Microsoft.Kinect
             TimeSpan due = TimeSpan.Zero;
             for (int line = 0; !stop.IsSet; line = Math.Min(line + 1, Math.Max(frames.Count - 1, 0)))
             {
-                RecordedFrame frame = frames.Count == 0 ? RecordedFrame.Empty : frames[line];
-                EventHandler<AllFramesReadyEventArgs> handler = AllFramesReady;
-                if (handler != null)
-                    handler(this, new AllFramesReadyEventArgs(this, frame));
+                Raise(frames.Count == 0 ? RecordedFrame.Empty : frames[line]);
 
                 // Every line is sent, none skipped: when a handler ran late the schedule restarts
                 // from now instead of sending a burst to catch up.

@@ -61,7 +61,8 @@ namespace Microsoft.Kinect
             return frames;
         }
 
-        private static RecordedFrame Parse(string line)
+        /// <summary>The frame of one line that is not a comment (Load skips the comments).</summary>
+        internal static RecordedFrame Parse(string line)
         {
             Joint[][] bodies = new Joint[BodyCount][];
             bool[][] named = new bool[BodyCount][];

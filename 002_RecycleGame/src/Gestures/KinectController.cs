@@ -197,7 +197,10 @@ namespace RecycleGame.Gestures
         /// <param name="imageFrames"></param>
         private void KinectAllFramesReady(object sender, AllFramesReadyEventArgs imageFrames)
         {
-            
+            // The sensor starts in the game's constructor, so frames can come before the game has
+            // made its graphics device, which the textures need: those frames are dropped.
+            if (screenManager.GraphicsDevice == null)
+                return;
             using (ColorImageFrame colorFrame = imageFrames.OpenColorImageFrame())
             {
                 if (colorFrame != null)
@@ -274,8 +277,12 @@ namespace RecycleGame.Gestures
                     // set player1
                     if (s.Count == 1)
                     {
-                        // With exactly one tracked body it becomes player1 and skeletonPlayer2
-                        // keeps its previous value. With none, both players stay as they were.
+                        // With exactly one tracked body it becomes player1. If it was player2,
+                        // player2 takes player1's old skeleton (no longer tracked), so the two
+                        // never hold the same body; else skeletonPlayer2 keeps its previous value.
+                        // With none, both players stay as they were.
+                        if (skeletonPlayer2 == s[0])
+                            skeletonPlayer2 = skeletonPlayer1;
                         skeletonPlayer1= s[0];
                     }
                     // change player if there are two skeletons

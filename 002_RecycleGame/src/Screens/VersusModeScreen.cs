@@ -231,9 +231,9 @@ namespace RecycleGame.Screens
                 }
 
 
-                if (kinect.SkeletonPlayer1 != null && kinect.SkeletonPlayer2 != null)
+                if (kinect.SkeletonPlayer1 != null)
                 {
-                    if (kinect.SkeletonPlayer1.TrackingState == SkeletonTrackingState.Tracked && kinect.SkeletonPlayer2.TrackingState == SkeletonTrackingState.Tracked)
+                    if (kinect.SkeletonPlayer2 != null && kinect.SkeletonPlayer1.TrackingState == SkeletonTrackingState.Tracked && kinect.SkeletonPlayer2.TrackingState == SkeletonTrackingState.Tracked)
                     {
                         gestureControllerPlayer1.UpdateAllGestures(kinect.SkeletonPlayer1);
                         gestureControllerPlayer2.UpdateAllGestures(kinect.SkeletonPlayer2);
