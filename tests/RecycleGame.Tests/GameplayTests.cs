@@ -238,12 +238,15 @@ namespace RecycleGame.Tests
         }
 
         [Fact]
-        public void OptionsMuteTogglesBothVolumes()
+        public void OptionsSelectionWrapsAndMuteTogglesBothVolumes()
         {
             Start<OptionsScreen>(4);
             GameVariables variables = GameVariables.Instance;
             bool muted = variables.MusicVolume == 0;
 
+            // Down past the last entry wraps back to Mute.
+            host.Press(Keys.Down);
+            host.Press(Keys.Down);
             host.Press(Keys.Enter);
             Assert.Equal(muted ? 0.3f : 0f, variables.MusicVolume);
             Assert.Equal(muted ? 1f : 0f, variables.SoundEffectsVolume);
