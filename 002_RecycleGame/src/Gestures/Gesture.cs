@@ -47,8 +47,6 @@ namespace RecycleGame.Gestures
 
         public Gesture(GestureType type, IRelativeGestureSegment[] gestureParts)
         {
-            if (gestureParts == null || gestureParts.Length == 0)
-                throw new ArgumentException("A gesture needs at least one step.", "gestureParts");
             this.type = type;
             this.gestureParts = gestureParts;
         }
