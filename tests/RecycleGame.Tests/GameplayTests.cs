@@ -262,7 +262,8 @@ namespace RecycleGame.Tests
             {
                 Start<OptionsScreen>(4);
                 host.Press(Keys.Down);
-                while (GameVariables.Instance.Language != "pt")
+                // Two configurations are loaded: "pt" is at most two presses away.
+                for (int i = 0; i < 2 && GameVariables.Instance.Language != "pt"; i++)
                     host.Press(Keys.Enter);
 
                 Assert.Equal("pt", Strings.Culture.Name);
