@@ -203,7 +203,7 @@ namespace RecycleGame
             for (int i = 0; i < player.ActivePistons.Count; i++)
             {
                  if (!player.ActivePistons[i].Push)
-                    player.ActivePistons.Remove(player.ActivePistons[i]);
+                    player.ActivePistons.Remove(player.ActivePistons[i--]);
                 else
                     return RecycleItem(player, player.ActivePistons[i]);
             }
@@ -263,16 +263,14 @@ namespace RecycleGame
         public void DrawMessageArea(ScreenManager screenManager, Rectangle rectangleToDraw, int thicknessOfBorder, Color borderColor)
         {
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
-            Texture2D rectangleTexture = new Texture2D(screenManager.GraphicsDevice, 1, 1, false, SurfaceFormat.Color); // make rectangle texture
-            rectangleTexture.SetData(new[] { Color.White });
+            Texture2D rectangleTexture = screenManager.BlankTexture; // the screen manager's white pixel
 
             spriteBatch.Draw(rectangleTexture, new Rectangle(rectangleToDraw.X, rectangleToDraw.Y, rectangleToDraw.Width, thicknessOfBorder), borderColor); // Top line
             spriteBatch.Draw(rectangleTexture, new Rectangle(rectangleToDraw.X, rectangleToDraw.Y, thicknessOfBorder, rectangleToDraw.Height), borderColor); // Left line
             spriteBatch.Draw(rectangleTexture, new Rectangle((rectangleToDraw.X + rectangleToDraw.Width - thicknessOfBorder), rectangleToDraw.Y, thicknessOfBorder, rectangleToDraw.Height), borderColor); // Right line
             spriteBatch.Draw(rectangleTexture, new Rectangle(rectangleToDraw.X, rectangleToDraw.Y + rectangleToDraw.Height - thicknessOfBorder, rectangleToDraw.Width, thicknessOfBorder), borderColor); // Bottom line
 
-            Texture2D rectTexture = new Texture2D(screenManager.GraphicsDevice, 1, 1);
-            rectTexture.SetData(new[] { Color.White });	
+            Texture2D rectTexture = screenManager.BlankTexture;
             spriteBatch.Draw(rectTexture, new Rectangle(rectangleToDraw.X + thicknessOfBorder, rectangleToDraw.Y + thicknessOfBorder, rectangleToDraw.Width - (thicknessOfBorder * 2), (rectangleToDraw.Height - (thicknessOfBorder * 2))), Color.WhiteSmoke * 0.35f); // Fill color
         }
     }

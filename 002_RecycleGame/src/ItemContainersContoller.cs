@@ -636,6 +636,8 @@ namespace RecycleGame
                 case 6:
                     containers[0].ContainerTop.Scale = new Vector2(0.2f * heightRatio, 0.2f * heightRatio);
                     containers[0].ContainerBottom.Scale = new Vector2(0.2f * heightRatio, 0.2f * heightRatio);
+                    containers[1].ContainerTop.Scale = new Vector2(0.21666667f * heightRatio, 0.21666667f * heightRatio);
+                    containers[1].ContainerBottom.Scale = new Vector2(0.21666667f * heightRatio, 0.21666667f * heightRatio);
                     containers[2].ContainerTop.Scale = new Vector2(0.23333333f * heightRatio, 0.23333333f * heightRatio);
                     containers[2].ContainerBottom.Scale = new Vector2(0.23333333f * heightRatio, 0.23333333f * heightRatio);
                     containers[3].ContainerTop.Scale = new Vector2(0.3f * 0.8888889f * heightRatio, 0.3f * 0.8888889f * heightRatio);

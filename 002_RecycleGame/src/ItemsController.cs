@@ -228,7 +228,7 @@ namespace RecycleGame
                         gameVariables.Players[playerIndex].Credits -= 1;
                         gameVariables.Players[playerIndex].Statistics["Fail"] += 1;
                     }
-                    items.Remove(items[i]);
+                    items.Remove(items[i--]);
 
                 }else if (items[i].Position.X > (conveyor.Band.Position.X + conveyor.Band.Texture.Width / conveyor.Band.SpriteAnimation.FrameCount * conveyor.Band.Scale.X / 2))
                 {
@@ -237,7 +237,7 @@ namespace RecycleGame
                         gameVariables.Players[playerIndex].Credits -= 1;
                         gameVariables.Players[playerIndex].Statistics["Fail"] += 1;
                     }
-                    items.Remove(items[i]);
+                    items.Remove(items[i--]);
                 }
                 else if (items[i].Position.X < (conveyor.Band.Position.X - conveyor.Band.Texture.Width / conveyor.Band.SpriteAnimation.FrameCount * conveyor.Band.Scale.X / 2))
                 {
@@ -246,7 +246,7 @@ namespace RecycleGame
                         gameVariables.Players[playerIndex].Credits -= 1;
                         gameVariables.Players[playerIndex].Statistics["Fail"] += 1;
                     }
-                    items.Remove(items[i]);
+                    items.Remove(items[i--]);
                 }
             }
         }

@@ -419,7 +419,7 @@ namespace RecycleGame
 
             Vector2 bandSize = new Vector2();
             bandSize.X = conveyor.Band.Texture.Width * conveyor.Band.Scale.X;
-            bandSize.Y = conveyor.Band.Texture.Height * conveyor.Band.Scale.X;
+            bandSize.Y = conveyor.Band.Texture.Height * conveyor.Band.Scale.Y;
 
             switch (pistonsCounter)
             {

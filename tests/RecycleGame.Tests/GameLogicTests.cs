@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
+using RecycleGame.Configuration;
 using RecycleGame.Languages;
 using RecycleGame.Screens;
 using RecycleGame.Sprites;
@@ -141,6 +144,27 @@ namespace RecycleGame.Tests
             host.Input(0.02);
 
             Assert.Equal(Strings.SpeedIncrease, GameplayTests.Field<string>(screen, "message"));
+        }
+
+        [Fact]
+        public void SixContainersGrowDownTheBelt()
+        {
+            GameConfiguration configuration = GameVariables.Instance.Configuration[GameVariables.Instance.Language];
+            int pistons = configuration.NumberPistons;
+            configuration.NumberPistons = 6;
+            try
+            {
+                ItemContainersContoller containers = new ItemContainersContoller(new ContentManager(host.Game.Services, "Content"), new List<ItemContainer>());
+                containers.Initialize(player.ConveyorController.Conveyor);
+
+                float[] scales = containers.Containers.Select(c => c.ContainerTop.Scale.Y).ToArray();
+                Assert.Equal(scales.OrderBy(scale => scale), scales);
+                Assert.Equal(6, scales.Distinct().Count());
+            }
+            finally
+            {
+                configuration.NumberPistons = pistons;
+            }
         }
     }
 }

@@ -5,6 +5,7 @@ using GameStateManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RecycleGame.Configuration;
 using RecycleGame.Languages;
@@ -182,6 +183,20 @@ namespace RecycleGame.Tests
             Assert.Equal(Keys.NumPad9, two.Input.Keys[0]);
             Assert.Equal(Strings.ControlSwap, Field<string>(screen, "middleMessagePlayer2"));
 
+            // Drawing makes no new textures: the bars and the divider share one white pixel.
+            int resources = Resources();
+            host.Frames(10);
+            Assert.True(Resources() - resources < 10);
+
+            // Start on player one's gamepad pauses the game and takes no bonus.
+            AddBonus(Player(0), "ExtraCredit");
+            int credits = Player(0).Credits;
+            Pad(PlayerIndex.One, Buttons.Start);
+            Assert.IsType<PauseMenuScreen>(host.Focused);
+            Assert.Equal(credits, Player(0).Credits);
+            host.Press(Keys.Enter);
+            host.Frames(60);
+
             Player(1).Score = 10;
             Player(0).Credits = 0;
             host.Input(0.02);
@@ -280,6 +295,12 @@ namespace RecycleGame.Tests
                 GameVariables.Instance.Language = before;
                 host.ScreenManager.UpdateLanguage();
             }
+        }
+
+        private int Resources()
+        {
+            FieldInfo resources = typeof(GraphicsDevice).GetField("_resources", BindingFlags.NonPublic | BindingFlags.Instance);
+            return ((System.Collections.Generic.HashSet<WeakReference>)resources.GetValue(host.Game.GraphicsDevice)).Count;
         }
 
         internal static T Field<T>(object owner, string name)

@@ -116,12 +116,21 @@ namespace RecycleGame.Tests
                 Assert.Equal(new Color(0, 0, 0, 0), Pixel(kinect.DepthVideo, 320, 240));
                 Assert.Equal(640, kinect.DepthVideo.Width);
                 Assert.Equal(480, kinect.DepthVideo.Height);
+                Texture2D colour = kinect.ColorVideo, depth = kinect.DepthVideo;
 
                 sensor.Play(1, 0);
 
-                // They swapped places: body 1 is now on the left.
+                // They swapped places: body 1 is now on the left. The next frame fills the same textures.
                 Assert.Equal(1, kinect.SkeletonPlayer1.TrackingId);
                 Assert.Equal(2, kinect.SkeletonPlayer2.TrackingId);
+                Assert.Same(colour, kinect.ColorVideo);
+                Assert.Same(depth, kinect.DepthVideo);
+
+                // With no player two yet, body 2 stays alone, then body 1 comes back on the left,
+                // listed first: it is player one.
+                typeof(KinectController).GetField("skeletonPlayer2", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(kinect, null);
+                sensor.Play(2, 0);
+                Assert.Equal(1, kinect.SkeletonPlayer1.TrackingId);
             }
         }
 

@@ -33,6 +33,14 @@ namespace GameStateManagement
             get { return font; }
         }
 
+        /// <summary>
+        /// A white pixel, shared by every screen that fills or outlines a rectangle.
+        /// </summary>
+        public Texture2D BlankTexture
+        {
+            get { return blankTexture; }
+        }
+
         public ScreenManager(Microsoft.Xna.Framework.Game game)
             : base(game)
         {

@@ -1,7 +1,7 @@
 /*
  * Wraps the first connected depth camera as one shared object. InitializeKinect enables the
  * colour, depth and skeleton streams and subscribes KinectAllFramesReady, which then runs for
- * every frame set. Each run rebuilds ColorVideo from the colour bytes, gap-fills the depth pixels
+ * every frame set. Each run refills ColorVideo with the colour bytes, gap-fills the depth pixels
  * with filter and turns them into a silhouette texture with ConvertDepthFrame, and copies the
  * skeletons. It then picks up to two tracked players and maps their hand, hip and head joints into
  * colour-image pixels. Callers see only what the last frame set wrote, and ScreenManager must be
@@ -223,7 +223,8 @@ namespace RecycleGame.Gestures
                         // opaque.
                         converted[i + 3] = 255;
                     }
-                    this.colorVideo = new Texture2D(screenManager.GraphicsDevice, colorFrame.Width, colorFrame.Height);
+                    if (this.colorVideo == null)
+                        this.colorVideo = new Texture2D(screenManager.GraphicsDevice, colorFrame.Width, colorFrame.Height);
                     this.colorVideo.SetData<byte>(converted);
                 }
             }
@@ -238,7 +239,8 @@ namespace RecycleGame.Gestures
                 {
                     short[] buff = new short[depthFrame.PixelDataLength];
                     depthFrame.CopyPixelDataTo(buff);
-                    depthVideo = new Texture2D(screenManager.GraphicsDevice, depthFrame.Width, depthFrame.Height);
+                    if (depthVideo == null)
+                        depthVideo = new Texture2D(screenManager.GraphicsDevice, depthFrame.Width, depthFrame.Height);
                     // Gaps are filled before colouring, so a filled pixel also inherits a
                     // neighbour's player bits and holes in the silhouette close up.
                     depthVideo.SetData<byte>(ConvertDepthFrame(this.filter(buff), kinect.DepthStream));
@@ -289,18 +291,16 @@ namespace RecycleGame.Gestures
                     else if (s.Count > 1)
                     {
                         //distinguish player1 and player2 with their x axes
-                        if (s[0].Joints[JointType.HipCenter].Position.X < s[1].Joints[JointType.HipCenter].Position.X && skeletonPlayer1 != null && skeletonPlayer2 != null)
+                        if (s[0].Joints[JointType.HipCenter].Position.X < s[1].Joints[JointType.HipCenter].Position.X)
                         {
-                            // Here s[0] becomes player1 only when both player fields are already
-                            // set and its HipCenter X is the smaller one.
+                            // s[0] becomes player1 when its HipCenter X is the smaller one.
                             skeletonPlayer1 = s[0];
                             skeletonPlayer2 = s[1];
 
                         }
                         else
                         {
-                            // Reached whenever that test is false, which includes every frame
-                            // while either player field is still null.
+                            // Reached when s[1] stands further left.
                             skeletonPlayer1 = s[1];
                             skeletonPlayer2 = s[0];
 

@@ -73,13 +73,13 @@ namespace RecycleGame.Screens
 
             //keyboard and gamepad inputs for the bonus of player 1
             bonusPlayer1 = new InputAction(
-                new Buttons[] { Buttons.Start },
+                new Buttons[] { Buttons.A },
                 new Keys[] { Keys.Space },
                 true);
 
             //keyboard and gamepad inputs for the bonus of player 2
             bonusPlayer2 = new InputAction(
-                new Buttons[] { Buttons.Start },
+                new Buttons[] { Buttons.A },
                 new Keys[] { Keys.Enter },
                 true);
 
@@ -403,8 +403,7 @@ namespace RecycleGame.Screens
                                                   (int)((ScreenManager.GraphicsDevice.Viewport.Width / 2) * 0.95), (int)(ScreenManager.GraphicsDevice.Viewport.Height * 0.1));
                 gameLogic.DrawMessageArea(ScreenManager, player2MessageBox, 2, Color.Gold);
 
-                Texture2D pixel = new Texture2D(ScreenManager.GraphicsDevice, 1, 1, false, SurfaceFormat.Color);
-                pixel.SetData(new[] { Color.White });
+                Texture2D pixel = ScreenManager.BlankTexture;
 
                 spriteBatch.Draw(pixel, new Rectangle(ScreenManager.GraphicsDevice.Viewport.Width / 2, 0,
                                               3, ScreenManager.GraphicsDevice.Viewport.Height) , Color.White); //divider between both players
