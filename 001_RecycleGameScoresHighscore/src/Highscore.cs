@@ -78,25 +78,31 @@ namespace RecycleGame.Scores.Highscore
             byte[] postBytes = Encoding.UTF8.GetBytes(postString);
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = postBytes.Length;
-            resStream = request.GetRequestStream();
-            resStream.Write(postBytes, 0, postBytes.Length);
-            resStream.Close();
-            webResponse = request.GetResponse();
-            Console.WriteLine(((HttpWebResponse)webResponse).StatusDescription);
-            resStream = webResponse.GetResponseStream();
-            sr = new StreamReader(resStream);
-            s = sr.ReadToEnd();
-            if (sr != null)
+            try
             {
-                sr.Close();
-            }
-            if (resStream != null)
-            {
+                resStream = request.GetRequestStream();
+                resStream.Write(postBytes, 0, postBytes.Length);
                 resStream.Close();
+                webResponse = request.GetResponse();
+                Console.WriteLine(((HttpWebResponse)webResponse).StatusDescription);
+                resStream = webResponse.GetResponseStream();
+                sr = new StreamReader(resStream);
+                s = sr.ReadToEnd();
             }
-            if (webResponse != null)
+            finally
             {
-                webResponse.Close();
+                if (sr != null)
+                {
+                    sr.Close();
+                }
+                if (resStream != null)
+                {
+                    resStream.Close();
+                }
+                if (webResponse != null)
+                {
+                    webResponse.Close();
+                }
             }
             return s;
         }

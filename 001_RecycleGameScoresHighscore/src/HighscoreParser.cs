@@ -31,6 +31,7 @@ namespace RecycleGame.Scores.Highscore
         public void parseHighscore(string data)
         {
             XElement element = XElement.Parse(data);
+            this.highscoreTable = new HighscoreTable();
             if (element != null)
             {
                 foreach (XElement element2 in element.Descendants("entry"))

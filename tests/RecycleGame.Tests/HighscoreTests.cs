@@ -43,6 +43,10 @@ namespace RecycleGame.Tests
             Assert.Equal(new[] { ("HIGH", top + 20, "RecycleGame"), ("LOW", top + 10, "RecycleGame") },
                          Entries(client.getScore()).Take(2).Select(e => (e.Name, e.Score, e.Info)));
             Assert.Equal(2, client.getPlace((top + 10).ToString()));
+
+            // Reading again gives the table once, not twice.
+            int count = Entries(client.getScore()).Length;
+            Assert.Equal(count, Entries(client.getScore()).Length);
         }
 
         [Fact]
