@@ -1,7 +1,7 @@
 // Stand-in for the game's high-score web server (the original server is not part
 // of this repository and is not rebuilt here). It is a small HttpListener program
 // that keeps all scores in memory only (they are lost when it stops) and answers
-// exactly what the client in 001_RecycleGameScoresHighscore/src expects:
+// exactly what the client in RecycleGame.Scores.Highscore/src expects:
 //
 //   newScore.php      Mode, Name, Info, Score, Hash  -> "OK", or "ERROR: ..." text.
 //                     Hash must be lower-case hex MD5 of the ASCII bytes of
