@@ -11,7 +11,7 @@ namespace RecycleGame.Scores.Highscore
     {
         private HighscoreParser highscoreParser;
         private string response;
-        private string zlett;
+        private string testHash;
 
         public Highscore()
         {
@@ -21,14 +21,13 @@ namespace RecycleGame.Scores.Highscore
 
         public string postScore(string modeId, string name, string info, string score)
         {
-            this.zlett = this.hashString("ola");
-            string str = ((((modeId + info) + score) + "SuperSecretPasswordString"));
-            string postString = ((((((((((("Mode=" + HttpUtility.UrlEncode(modeId)) +
-                "&Name=") + HttpUtility.UrlEncode(name)) + "&Info=") + HttpUtility.UrlEncode(info)) +
-                "&Score=") + HttpUtility.UrlEncode(score)) + "&Hash=") +
-                HttpUtility.UrlEncode(this.hashString(str)))));
-            string responseString = null;
-            responseString = this.webPost("http://localhost/xna_highscores/newScore.php", postString);
+            this.testHash = this.hashString("ola");
+            string hashInput = modeId + info + score + "SuperSecretPasswordString";
+            string postString = "Mode=" + HttpUtility.UrlEncode(modeId) +
+                "&Name=" + HttpUtility.UrlEncode(name) + "&Info=" + HttpUtility.UrlEncode(info) +
+                "&Score=" + HttpUtility.UrlEncode(score) + "&Hash=" +
+                HttpUtility.UrlEncode(this.hashString(hashInput));
+            string responseString = this.webPost("http://localhost/xna_highscores/newScore.php", postString);
             return responseString.Trim();
         }
 
@@ -37,19 +36,19 @@ namespace RecycleGame.Scores.Highscore
             MD5CryptoServiceProvider provider = new MD5CryptoServiceProvider();
             byte[] bytes = Encoding.ASCII.GetBytes(str);
             bytes = provider.ComputeHash(bytes);
-            string str2 = "";
+            string hash = "";
             for (int i = 0; i < bytes.Length; i++)
             {
-                str2 = str2 + bytes[i].ToString("x2").ToLower();
+                hash = hash + bytes[i].ToString("x2").ToLower();
             }
-            return str2;
+            return hash;
         }
 
         public HighscoreTable getScore()
         {
             int modeID = 1;
             string format = "TOP10";
-            string postString = string.Concat(new object[] { "ModeID=", modeID, "&Format=", format });
+            string postString = "ModeID=" + modeID + "&Format=" + format;
             this.response = this.webPost("http://localhost/xna_highscores/requestScores.php", postString);
             this.highscoreParser.parseHighscore(this.response);
             return this.highscoreParser.HighscoreTable;
@@ -57,24 +56,21 @@ namespace RecycleGame.Scores.Highscore
 
         public int getPlace(string score)
         {
-            this.zlett = this.hashString("ola");
-            string str = score + "SuperSecretPasswordString";
+            this.testHash = this.hashString("ola");
             string postString = "Score=" + HttpUtility.UrlEncode(score);
-            string responseString = null;
-            responseString = this.webPost("http://localhost/xna_highscores/requestPlace.php", postString);
+            string responseString = this.webPost("http://localhost/xna_highscores/requestPlace.php", postString);
             this.highscoreParser.parsePlace(responseString);
             return this.highscoreParser.Place;
         }
 
-        private string webPost(string _URI, string _postString)
+        private string webPost(string uri, string postString)
         {
             Stream resStream = null;
             StreamReader sr = null;
             WebResponse webResponse = null;
             string s = null;
-            WebRequest request = WebRequest.Create(_URI);
+            WebRequest request = WebRequest.Create(uri);
             request.Method = "POST";
-            string postString = _postString;
             byte[] postBytes = Encoding.UTF8.GetBytes(postString);
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = postBytes.Length;

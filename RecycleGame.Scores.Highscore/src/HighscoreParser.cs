@@ -34,12 +34,12 @@ namespace RecycleGame.Scores.Highscore
             this.highscoreTable = new HighscoreTable();
             if (element != null)
             {
-                foreach (XElement element2 in element.Descendants("entry"))
+                foreach (XElement entry in element.Descendants("entry"))
                 {
-                    string name = (string)element2.Element("name");
-                    int score = (int)element2.Element("score");
-                    string info = (string)element2.Element("info");
-                    string time = (string)element2.Element("time");
+                    string name = (string)entry.Element("name");
+                    int score = (int)entry.Element("score");
+                    string info = (string)entry.Element("info");
+                    string time = (string)entry.Element("time");
                     HighscoreEntry hs = new HighscoreEntry(name, score, info, time);
                     this.highscoreTable.add(hs);
                 }
@@ -51,10 +51,10 @@ namespace RecycleGame.Scores.Highscore
             XElement element = XElement.Parse(data);
             if (element != null)
             {
-                foreach (XElement element2 in element.Descendants("entry"))
+                foreach (XElement entry in element.Descendants("entry"))
                 {
-                    int score = (int)element2.Element("score");
-                    this.place = (int)element2.Element("place");
+                    int score = (int)entry.Element("score");
+                    this.place = (int)entry.Element("place");
                 }
             }
         }
