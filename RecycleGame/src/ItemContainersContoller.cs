@@ -662,65 +662,65 @@ namespace RecycleGame
             conveyorPosition.X = conveyor.Band.Position.X;
             conveyorPosition.Y = conveyor.Band.Position.Y;
 
-            Vector2 conveyorScale = new Vector2();
-            conveyorScale.X = conveyor.Band.Texture.Width / conveyor.Band.SpriteAnimation.FrameCount * conveyor.Band.Scale.X;
-            conveyorScale.Y = conveyor.Band.Texture.Height * conveyor.Band.Scale.Y;
+            Vector2 conveyorSize = new Vector2();
+            conveyorSize.X = conveyor.Band.Texture.Width / conveyor.Band.SpriteAnimation.FrameCount * conveyor.Band.Scale.X;
+            conveyorSize.Y = conveyor.Band.Texture.Height * conveyor.Band.Scale.Y;
 
             switch (containerCounter)
             {
                 case 1:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 10.0f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 10.0f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 10.0f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 10.0f));
                     break;
                 case 2:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 5.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 4.0f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 5.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 4.0f));
-                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 15.0f), conveyorPosition.Y + conveyorScale.Y * (10.0f / 120.0f));
-                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 15.0f), conveyorPosition.Y + conveyorScale.Y * (10.0f / 120.0f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 5.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 4.0f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 5.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 4.0f));
+                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 15.0f), conveyorPosition.Y + conveyorSize.Y * (10.0f / 120.0f));
+                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 15.0f), conveyorPosition.Y + conveyorSize.Y * (10.0f / 120.0f));
                     break;
                 case 3:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 2.25f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 2.25f));
-                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (2.0f / 14.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 10.0f));
-                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (2.0f / 14.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 10.0f));
-                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 35.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 4.0f));
-                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 35.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 4.0f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 2.25f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 2.25f));
+                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (2.0f / 14.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 10.0f));
+                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (2.0f / 14.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 10.0f));
+                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 35.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 4.0f));
+                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 35.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 4.0f));
                     break;
                 case 4:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * ( 9.0f / 24.0f), conveyorPosition.Y - conveyorScale.Y * (11.0f / 36.0f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * ( 9.0f / 24.0f), conveyorPosition.Y - conveyorScale.Y * (11.0f / 36.0f));
-                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (18.0f / 35.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 12.0f));
-                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (18.0f / 35.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 12.0f));
-                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * ( 9.0f / 14.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 10.0f));
-                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * ( 9.0f / 14.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 10.0f));
-                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (29.0f / 35.0f), conveyorPosition.Y + conveyorScale.Y * (9.0f / 20f));
-                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (29.0f / 35.0f), conveyorPosition.Y + conveyorScale.Y * (9.0f / 20f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * ( 9.0f / 24.0f), conveyorPosition.Y - conveyorSize.Y * (11.0f / 36.0f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * ( 9.0f / 24.0f), conveyorPosition.Y - conveyorSize.Y * (11.0f / 36.0f));
+                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (18.0f / 35.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 12.0f));
+                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (18.0f / 35.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 12.0f));
+                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * ( 9.0f / 14.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 10.0f));
+                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * ( 9.0f / 14.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 10.0f));
+                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (29.0f / 35.0f), conveyorPosition.Y + conveyorSize.Y * (9.0f / 20f));
+                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (29.0f / 35.0f), conveyorPosition.Y + conveyorSize.Y * (9.0f / 20f));
                     break;
                 case 5:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 2.25f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 2.25f));
-                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 3.0f));
-                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 3.0f));
-                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 7.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 6.0f));
-                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 7.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 6.0f));
-                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorScale.Y * 0.0f);
-                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorScale.Y * 0.0f);
-                    containers[4].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (2.0f / 90.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 4.0f));
-                    containers[4].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (2.0f / 90.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 4.0f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 2.25f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 2.25f));
+                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 3.0f));
+                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 4.5f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 3.0f));
+                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 7.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 6.0f));
+                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 7.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 6.0f));
+                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorSize.Y * 0.0f);
+                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 9.0f), conveyorPosition.Y - conveyorSize.Y * 0.0f);
+                    containers[4].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (2.0f / 90.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 4.0f));
+                    containers[4].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (2.0f / 90.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 4.0f));
                     break;
                 case 6:
-                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (4.0f / 15.0f), conveyorPosition.Y - conveyorScale.Y * ( 5.0f / 11.0f));
-                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (4.0f / 15.0f), conveyorPosition.Y - conveyorScale.Y * ( 5.0f / 11.0f));
-                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (4.0f / 21.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 3.0f));
-                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (4.0f / 21.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 3.0f));
-                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (4.0f / 23.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 5.0f));
-                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (4.0f / 23.0f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 5.0f));
-                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 10f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 20.0f));
-                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * (1.0f / 10f), conveyorPosition.Y - conveyorScale.Y * (1.0f / 20.0f));
-                    containers[4].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 12.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 10.0f));
-                    containers[4].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorScale.X * (1.0f / 12.0f), conveyorPosition.Y + conveyorScale.Y * (1.0f / 10.0f));
-                    containers[5].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorScale.X * 0.0f, conveyorPosition.Y + conveyorScale.Y * (2.0f / 7.0f));
-                    containers[5].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorScale.X * 0.0f, conveyorPosition.Y + conveyorScale.Y * (2.0f / 7.0f));
+                    containers[0].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (4.0f / 15.0f), conveyorPosition.Y - conveyorSize.Y * ( 5.0f / 11.0f));
+                    containers[0].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (4.0f / 15.0f), conveyorPosition.Y - conveyorSize.Y * ( 5.0f / 11.0f));
+                    containers[1].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (4.0f / 21.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 3.0f));
+                    containers[1].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (4.0f / 21.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 3.0f));
+                    containers[2].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (4.0f / 23.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 5.0f));
+                    containers[2].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (4.0f / 23.0f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 5.0f));
+                    containers[3].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 10f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 20.0f));
+                    containers[3].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * (1.0f / 10f), conveyorPosition.Y - conveyorSize.Y * (1.0f / 20.0f));
+                    containers[4].ContainerTop.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 12.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 10.0f));
+                    containers[4].ContainerBottom.Position = new Vector2(conveyorPosition.X - conveyorSize.X * (1.0f / 12.0f), conveyorPosition.Y + conveyorSize.Y * (1.0f / 10.0f));
+                    containers[5].ContainerTop.Position = new Vector2(conveyorPosition.X + conveyorSize.X * 0.0f, conveyorPosition.Y + conveyorSize.Y * (2.0f / 7.0f));
+                    containers[5].ContainerBottom.Position = new Vector2(conveyorPosition.X + conveyorSize.X * 0.0f, conveyorPosition.Y + conveyorSize.Y * (2.0f / 7.0f));
                     break;
                 default:
                     Console.Write("Error, can't draw that amount of containers");

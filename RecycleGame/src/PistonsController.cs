@@ -617,9 +617,9 @@ namespace RecycleGame
                 tempPiston.Body.Scale = piston.Body.Scale;
                 tempPiston.Gesture = piston.Gesture;
                 tempPiston.Body.active = piston.Body.active;
-                Animation a = new Animation();
-                a.Initialize(tempPiston.Body.Texture, Vector2.Zero, tempPiston.Body.Texture.Width, tempPiston.Body.Texture.Height, 1, 0, Color.White, tempPiston.Body.Scale, false);
-                tempPiston.Body.SpriteAnimation = a;
+                Animation bodyAnimation = new Animation();
+                bodyAnimation.Initialize(tempPiston.Body.Texture, Vector2.Zero, tempPiston.Body.Texture.Width, tempPiston.Body.Texture.Height, 1, 0, Color.White, tempPiston.Body.Scale, false);
+                tempPiston.Body.SpriteAnimation = bodyAnimation;
 
                 tempPiston.Sound = piston.Sound;
                 tempPiston.Input = piston.Input;
@@ -630,9 +630,9 @@ namespace RecycleGame
                 tempPiston.Bar.Position = piston.Bar.Position;
                 tempPiston.Bar.Scale = piston.Bar.Scale;
                 tempPiston.Bar.Texture = piston.Bar.Texture;
-                Animation b = new Animation();
-                b.Initialize(tempPiston.Bar.Texture, Vector2.Zero, tempPiston.Bar.Texture.Width, tempPiston.Bar.Texture.Height, 1, 0, Color.White, tempPiston.Bar.Scale, true);
-                tempPiston.Bar.SpriteAnimation = b;
+                Animation barAnimation = new Animation();
+                barAnimation.Initialize(tempPiston.Bar.Texture, Vector2.Zero, tempPiston.Bar.Texture.Width, tempPiston.Bar.Texture.Height, 1, 0, Color.White, tempPiston.Bar.Scale, true);
+                tempPiston.Bar.SpriteAnimation = barAnimation;
                 temp.Add(tempPiston);
             }
             Random rng = new Random();

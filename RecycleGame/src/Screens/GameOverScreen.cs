@@ -55,8 +55,8 @@ namespace RecycleGame.Screens
                 gameVariables = GameVariables.Instance;
                 gameConfiguration = gameVariables.Configuration[gameVariables.Language];
 
-                SoundEffect b = content.Load<SoundEffect>(gameConfiguration.Sounds["GameOver"]);
-                backgroundSong = b.CreateInstance();
+                SoundEffect gameOverMusic = content.Load<SoundEffect>(gameConfiguration.Sounds["GameOver"]);
+                backgroundSong = gameOverMusic.CreateInstance();
                 backgroundSong.IsLooped = false;
                 backgroundSong.Volume = gameVariables.MusicVolume;
 

@@ -101,18 +101,18 @@ namespace RecycleGame.Screens
         public override void HandleInput(GameTime gameTime, InputState input)
         {
             PlayerIndex playerIndex;
-            Boolean accept1 = false;
-            Boolean accept2 = false;
+            Boolean moveUp = false;
+            Boolean moveDown = false;
 
             // Move to the previous menu entry?
-            if (menuUp.Evaluate(input, ControllingPlayer, out playerIndex) || accept1)
+            if (menuUp.Evaluate(input, ControllingPlayer, out playerIndex) || moveUp)
             {
                 selectedEntry--;
                 if (selectedEntry < 0)
                     selectedEntry = MenuEntries.Count - 1;
             }
             // Move to the next menu entry?
-            if (menuDown.Evaluate(input, ControllingPlayer, out playerIndex) || accept2)
+            if (menuDown.Evaluate(input, ControllingPlayer, out playerIndex) || moveDown)
             {
                 selectedEntry++;
                 if (selectedEntry >= MenuEntries.Count)
