@@ -63,7 +63,7 @@ namespace RecycleGame
 
             // Centred horizontally and placed 10% of the viewport height below the vertical
             // middle: 360 + 72 = 432 on a 720-pixel viewport.
-            conveyor.Band.Position = new Vector2((int)screenManager.GraphicsDevice.Viewport.Width/2, (int)screenManager.GraphicsDevice.Viewport.Height/2+screenManager.GraphicsDevice.Viewport.Height*0.1f);
+            conveyor.Band.Position = new Vector2(screenManager.GraphicsDevice.Viewport.Width/2, screenManager.GraphicsDevice.Viewport.Height/2+screenManager.GraphicsDevice.Viewport.Height*0.1f);
 
             // Ten segments match the divisor 10 used for SegmentSeparation and for the start-time
             // spacing below.

@@ -270,8 +270,7 @@ namespace RecycleGame
             spriteBatch.Draw(rectangleTexture, new Rectangle((rectangleToDraw.X + rectangleToDraw.Width - thicknessOfBorder), rectangleToDraw.Y, thicknessOfBorder, rectangleToDraw.Height), borderColor); // Right line
             spriteBatch.Draw(rectangleTexture, new Rectangle(rectangleToDraw.X, rectangleToDraw.Y + rectangleToDraw.Height - thicknessOfBorder, rectangleToDraw.Width, thicknessOfBorder), borderColor); // Bottom line
 
-            Texture2D rectTexture = screenManager.BlankTexture;
-            spriteBatch.Draw(rectTexture, new Rectangle(rectangleToDraw.X + thicknessOfBorder, rectangleToDraw.Y + thicknessOfBorder, rectangleToDraw.Width - (thicknessOfBorder * 2), (rectangleToDraw.Height - (thicknessOfBorder * 2))), Color.WhiteSmoke * 0.35f); // Fill color
+            spriteBatch.Draw(rectangleTexture, new Rectangle(rectangleToDraw.X + thicknessOfBorder, rectangleToDraw.Y + thicknessOfBorder, rectangleToDraw.Width - (thicknessOfBorder * 2), (rectangleToDraw.Height - (thicknessOfBorder * 2))), Color.WhiteSmoke * 0.35f); // Fill color
         }
     }
 }

@@ -102,12 +102,12 @@ namespace RecycleGame
             item.IncreaseRate = increaseRate;
 
 
-            SoundEffect so = content.Load<SoundEffect>(gameConfiguration.Sounds["RightSound"]);
-            ((PushableItem)item).RightSound = so.CreateInstance();
+            SoundEffect rightSound = content.Load<SoundEffect>(gameConfiguration.Sounds["RightSound"]);
+            ((PushableItem)item).RightSound = rightSound.CreateInstance();
             ((PushableItem)item).RightSound.Volume = gameVariables.SoundEffectsVolume;
 
-            SoundEffect so2 = content.Load<SoundEffect>(gameConfiguration.Sounds["WrongSound"]);
-            ((PushableItem)item).WrongSound = so2.CreateInstance();
+            SoundEffect wrongSound = content.Load<SoundEffect>(gameConfiguration.Sounds["WrongSound"]);
+            ((PushableItem)item).WrongSound = wrongSound.CreateInstance();
             ((PushableItem)item).WrongSound.Volume = gameVariables.SoundEffectsVolume;
 
             items.Add(item);
@@ -134,12 +134,12 @@ namespace RecycleGame
                 item.InitialScalePosition = initialPosition;
 
 
-                SoundEffect so3 = content.Load<SoundEffect>(gameConfiguration.Sounds["Bonus"]);
-                item.Sound = so3.CreateInstance();
+                SoundEffect bonusSound = content.Load<SoundEffect>(gameConfiguration.Sounds["Bonus"]);
+                item.Sound = bonusSound.CreateInstance();
                 item.Sound.Volume = gameVariables.SoundEffectsVolume;
 
 
-                items.Add(item as Item);
+                items.Add(item);
             }
             else
             {
@@ -156,15 +156,15 @@ namespace RecycleGame
                 item.InitialScale = initialScale;
                 item.IncreaseRate = increaseRate;
 
-                SoundEffect so = content.Load<SoundEffect>(gameConfiguration.Sounds["RightSound"]);
-                ((PushableItem)item).RightSound = so.CreateInstance();
+                SoundEffect rightSound = content.Load<SoundEffect>(gameConfiguration.Sounds["RightSound"]);
+                ((PushableItem)item).RightSound = rightSound.CreateInstance();
                 ((PushableItem)item).RightSound.Volume = gameVariables.SoundEffectsVolume;
 
-                SoundEffect so2 = content.Load<SoundEffect>(gameConfiguration.Sounds["WrongSound"]);
-                ((PushableItem)item).WrongSound = so2.CreateInstance();
+                SoundEffect wrongSound = content.Load<SoundEffect>(gameConfiguration.Sounds["WrongSound"]);
+                ((PushableItem)item).WrongSound = wrongSound.CreateInstance();
                 ((PushableItem)item).WrongSound.Volume = gameVariables.SoundEffectsVolume;
 
-                items.Add((Item)item as Item);
+                items.Add(item);
             }
         }
 

@@ -151,10 +151,8 @@ namespace RecycleGame.Configuration
                 return bi1["Mode"].CompareTo(bi2["Mode"]);
             });
             
-            foreach (Dictionary<string, string> directory in bonusItems)
+            foreach (Dictionary<string, string> bonusItem in bonusItems)
             {
-                var bonusItem = directory;
-
                 if (bonusItem["Mode"].Equals("Normal"))
                     numberBonusItemsNormal++;
                 else

@@ -265,7 +265,7 @@ namespace RecycleGame.Gestures
                 // frame are evaluated again.
                 if (skeletonData != null)
                 {
-                    List<Skeleton> s = new List<Skeleton>();
+                    List<Skeleton> trackedSkeletons = new List<Skeleton>();
                     foreach (Skeleton skeleton in skeletonData)
                     // file skeletons 
                     {
@@ -273,36 +273,36 @@ namespace RecycleGame.Gestures
                         // joint data to map.
                         if (skeleton.TrackingState == SkeletonTrackingState.Tracked)
                         {
-                            s.Add(skeleton);
+                            trackedSkeletons.Add(skeleton);
                         }
                     }
                     // set player1
-                    if (s.Count == 1)
+                    if (trackedSkeletons.Count == 1)
                     {
                         // With exactly one tracked body it becomes player1. If it was player2,
                         // player2 takes player1's old skeleton (no longer tracked), so the two
                         // never hold the same body; else skeletonPlayer2 keeps its previous value.
                         // With none, both players stay as they were.
-                        if (skeletonPlayer2 == s[0])
+                        if (skeletonPlayer2 == trackedSkeletons[0])
                             skeletonPlayer2 = skeletonPlayer1;
-                        skeletonPlayer1= s[0];
+                        skeletonPlayer1= trackedSkeletons[0];
                     }
                     // change player if there are two skeletons
-                    else if (s.Count > 1)
+                    else if (trackedSkeletons.Count > 1)
                     {
                         //distinguish player1 and player2 with their x axes
-                        if (s[0].Joints[JointType.HipCenter].Position.X < s[1].Joints[JointType.HipCenter].Position.X)
+                        if (trackedSkeletons[0].Joints[JointType.HipCenter].Position.X < trackedSkeletons[1].Joints[JointType.HipCenter].Position.X)
                         {
-                            // s[0] becomes player1 when its HipCenter X is the smaller one.
-                            skeletonPlayer1 = s[0];
-                            skeletonPlayer2 = s[1];
+                            // trackedSkeletons[0] becomes player1 when its HipCenter X is the smaller one.
+                            skeletonPlayer1 = trackedSkeletons[0];
+                            skeletonPlayer2 = trackedSkeletons[1];
 
                         }
                         else
                         {
-                            // Reached when s[1] stands further left.
-                            skeletonPlayer1 = s[1];
-                            skeletonPlayer2 = s[0];
+                            // Reached when trackedSkeletons[1] stands further left.
+                            skeletonPlayer1 = trackedSkeletons[1];
+                            skeletonPlayer2 = trackedSkeletons[0];
 
                         }
                        
@@ -365,22 +365,17 @@ namespace RecycleGame.Gestures
             // first.
             for (int i16 = 0, i32 = 0; i16 < depthFrame.Length && i32 < depthFrame32.Length; i16++, i32 += 4)
             {
-                // The low 3 bits hold the player index, where 0 means no player. Shifting them
-                // away leaves the depth in millimetres.
+                // The low 3 bits hold the player index, where 0 means no player.
                 int player = depthFrame[i16] & 0x07;
-                int realDepth = depthFrame[i16] >> 3;//die letzten 3 bits auschneiden sind dort 0
-               
-                byte a = (byte)(realDepth >> 4);
-                byte intensity = (byte)(~a);
                 // Player pixels become a fixed translucent grey and all other pixels fully
                 // transparent, so the texture is a silhouette of tracked people with no depth
                 // shading.
                 if (player > 0)
                 {
-                    depthFrame32[i32 + Red] = (byte)(188);
-                    depthFrame32[i32 + Green] = (byte)(190);
-                    depthFrame32[i32 + Blue] = (byte)(192);
-                    depthFrame32[i32 + Alpha] = (byte)(102);
+                    depthFrame32[i32 + Red] = 188;
+                    depthFrame32[i32 + Green] = 190;
+                    depthFrame32[i32 + Blue] = 192;
+                    depthFrame32[i32 + Alpha] = 102;
 
                 }
                 else
@@ -403,8 +398,8 @@ namespace RecycleGame.Gestures
         {
             // A gap is filled when at least one of the 8 nearest neighbours, or at least two
             // pixels of the outer ring of the 5x5 window, have a reading.
-            int m_innerBandThreshold = 1;
-            int m_outerBandThreshold = 2;
+            int innerBandThreshold = 1;
+            int outerBandThreshold = 2;
 
             // Because we have to have a data structure to store the depth values, we will take this opporuntity to 
             // perform some smoothing.
@@ -504,7 +499,7 @@ namespace RecycleGame.Gestures
                              // For example, two outer neighbours with readings and none inner give
                              // outerBandCount 2, which meets its threshold, so the pixel is
                              // filled. A single outer reading leaves it 0.
-                             if (innerBandCount >= m_innerBandThreshold || outerBandCount >= m_outerBandThreshold)
+                             if (innerBandCount >= innerBandThreshold || outerBandCount >= outerBandThreshold)
                              {
                                  // Look for the value that appears most often and use that value to replace 0.
                                  short max1 = 0;
@@ -550,7 +545,6 @@ namespace RecycleGame.Gestures
             if (this.skeletonPlayer1 != null && skeletonPlayer1.TrackingState == SkeletonTrackingState.Tracked)
             {
                 ColorImagePoint p = kinect.MapSkeletonPointToColor(skeletonPlayer1.Joints[JointType.Head].Position, kinect.ColorStream.Format);
-                float x = this.screenManager.GraphicsDevice.Viewport.Height * 0.1f;
                 // Tilts up in 3-degree steps while the head's colour Y lies below the top tenth of
                 // the viewport and another step stays under the sensor's maximum. With a 480-pixel
                 // viewport, the target is Y at most 48.

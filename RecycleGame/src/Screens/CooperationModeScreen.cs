@@ -261,43 +261,43 @@ namespace RecycleGame.Screens
         public override void Draw(GameTime gameTime)
         {
             // Draw all
-            SpriteBatch spriteBath = ScreenManager.SpriteBatch;
-            spriteBath.Begin();
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
+            spriteBatch.Begin();
 
-            Rectangle messageArea = new Rectangle((int)ScreenManager.GraphicsDevice.Viewport.X +
+            Rectangle messageArea = new Rectangle(ScreenManager.GraphicsDevice.Viewport.X +
                 (int)(ScreenManager.GraphicsDevice.Viewport.Width * 0.025),
-                (int)ScreenManager.GraphicsDevice.Viewport.Y +
+                ScreenManager.GraphicsDevice.Viewport.Y +
                 (int)(ScreenManager.GraphicsDevice.Viewport.Height * 0.025),
                 (int)(ScreenManager.GraphicsDevice.Viewport.Width * 0.95),
                 (int)(ScreenManager.GraphicsDevice.Viewport.Height * 0.1));
 
             gameLogic.DrawMessageArea(ScreenManager, messageArea, 2, Color.Gold);
-            spriteBath.DrawString(gameFont, message,
+            spriteBatch.DrawString(gameFont, message,
                 new Vector2(messageArea.Center.X - gameFont.MeasureString(message).X / 2,
                     messageArea.Center.Y - gameFont.MeasureString("String").Y / 2), Color.White);
 
-            spriteBath.DrawString(gameFont, Languages.Strings.Credits + ": " + player1.Credits,
+            spriteBatch.DrawString(gameFont, Languages.Strings.Credits + ": " + player1.Credits,
                 new Vector2(messageArea.Left + messageArea.Width * 0.025f,
                     messageArea.Center.Y - gameFont.MeasureString("String").Y / 2), Color.White);
 
-            spriteBath.DrawString(gameFont, Languages.Strings.Score + ": " + player1.Score,
+            spriteBatch.DrawString(gameFont, Languages.Strings.Score + ": " + player1.Score,
                 new Vector2(messageArea.Right - gameFont.MeasureString(Languages.Strings.Score + ": " + player1.Score).X - messageArea.Width * 0.025f,
                     messageArea.Center.Y - gameFont.MeasureString("String").Y / 2), Color.White);
             
-            player1.ContainersController.Draw(spriteBath);
-            player1.ConveyorController.Draw(spriteBath);
+            player1.ContainersController.Draw(spriteBatch);
+            player1.ConveyorController.Draw(spriteBatch);
 
             foreach (ItemContainer container in player1.ContainersController.Containers)
             {
-                container.ContainerTop.Draw(spriteBath);
+                container.ContainerTop.Draw(spriteBatch);
             }
 
             foreach (RecycleGame.Sprites.Sprite sprite in sprites)
             {
-                sprite.Draw(spriteBath);
+                sprite.Draw(spriteBatch);
             }
 
-            spriteBath.End();
+            spriteBatch.End();
 
             // If the game is transitioning on or off, fade it out to black.
             if (TransitionPosition > 0 || pauseAlpha > 0)

@@ -105,7 +105,6 @@ namespace RecycleGame.Screens
                 }
 
                 ScreenManager.Game.ResetElapsedTime();
-                float x = (float)Math.Pow(TransitionPosition, 2);
                 Vector2 position = new Vector2(0f, ScreenManager.GraphicsDevice.Viewport.Height * .1f);
 
                 for (int i = 0; i < alphabet.Length; ++i)
@@ -302,9 +301,7 @@ namespace RecycleGame.Screens
         public override void Draw(GameTime gameTime)
         {
             UpdateMenuEntryLocations();
-            GraphicsDevice graphics = ScreenManager.GraphicsDevice;
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
             spriteBatch.Begin();
 
             for (int i = alphabetIndex; i < alphabetIndex + 11; i++)
@@ -334,8 +331,6 @@ namespace RecycleGame.Screens
             
             this.DrawHighscore();
 
-
-            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
             spriteBatch.End();
         }

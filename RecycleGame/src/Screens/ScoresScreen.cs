@@ -62,7 +62,6 @@ namespace RecycleGame.Screens
                 }              
 
                 ScreenManager.Game.ResetElapsedTime();
-                float easing = (float)Math.Pow(TransitionPosition, 2);
             }
         }
 
@@ -102,14 +101,10 @@ namespace RecycleGame.Screens
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            GraphicsDevice graphics = ScreenManager.GraphicsDevice;
             SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
-            SpriteFont font = this.ScreenManager.Font;
             spriteBatch.Begin();
 
             DrawHighscore();
-
-            float easing = (float)Math.Pow(TransitionPosition, 2);
 
             spriteBatch.End();
         }
