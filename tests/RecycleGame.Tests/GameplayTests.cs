@@ -16,7 +16,7 @@ using Xunit;
 namespace RecycleGame.Tests
 {
     /// <summary>
-    /// Jobs 4 to 8 and 11 by keyboard: the three games, pause, game over and options, each
+    /// By keyboard: the three games, pause, game over and options, each
     /// reached from the main menu.
     /// </summary>
     [Collection("Game")]

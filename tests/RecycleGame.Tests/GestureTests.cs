@@ -7,7 +7,7 @@ using Xunit;
 namespace RecycleGame.Tests
 {
     /// <summary>
-    /// Job 13's recognition: the game's GestureController fed skeletons built from recording
+    /// Gesture recognition: the game's GestureController fed skeletons built from recording
     /// lines by the stand-in, one skeleton per call as the screens do (about 3 calls a frame).
     /// Each step of a gesture holds on one call and the next 3 calls are skipped.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit.Abstractions;
 namespace RecycleGame.Tests
 {
     /// <summary>
-    /// Jobs 16 (the high-score client), 10 (View scores) and 9 (Save score), against the stand-in
+    /// The high-score client, View scores and Save score, against the stand-in
     /// server, and their paths with the server down. A test of the down path checks nothing when
     /// the server that answers was started by another process (it is not this one's to stop).
     /// </summary>

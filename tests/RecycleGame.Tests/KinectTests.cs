@@ -71,8 +71,8 @@ namespace RecycleGame.Tests
     }
 
     /// <summary>
-    /// Jobs 12, 14 and 15 and the screens' gesture paths (jobs 3, 7, 8 and 13), through the
-    /// stand-in sensor playing a recording into the shared game.
+    /// The sensor's frames, the hand-driven menu, two players and the screens' gesture paths,
+    /// through the stand-in sensor playing a recording into the shared game.
     /// </summary>
     [Collection("Game")]
     public class KinectTests

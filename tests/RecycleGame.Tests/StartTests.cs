@@ -8,7 +8,7 @@ using Xunit;
 namespace RecycleGame.Tests
 {
     /// <summary>
-    /// Jobs 1 to 3: the start, the main menu's navigation and the exit.
+    /// The start, the main menu's navigation and the exit.
     /// </summary>
     [Collection("Game")]
     public class StartTests
